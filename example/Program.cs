@@ -42,8 +42,8 @@ while (true)
     int.TryParse(line, out int number);
     switch (InformationManager.Inquiry)
     {
-        case MultiSelectionInquiryData list when number >= 1 && number <= list.InquiryElements.Count:
-            list.AffirmativeAction(new() { list.InquiryElements[number - 1] });
+        case MultiSelectionInquiryData list when list.InquiryElements.ElementAtOrDefault(number - 1) is InquiryElement item:
+            list.AffirmativeAction(new() { item });
             break;
         case TextInquiryData prompt:
             InformationManager.HideInquiry();
