@@ -52,7 +52,7 @@ namespace RenameCompanionsInTowns
                 },
                 delegate (MenuCallbackArgs args)
                 {
-                    SelectHeroToRespec();
+                    SelectHeroToRename();
                 });
             campaignGameStarter.AddGameMenuOption(
                 "rename_companion_menu",
@@ -66,7 +66,7 @@ namespace RenameCompanionsInTowns
                 (MenuCallbackArgs args) => GameMenu.SwitchToMenu("town_backstreet"));
         }
 
-        private void SelectHeroToRespec()
+        private void SelectHeroToRename()
         {
 
             List<Hero> list = new();
