@@ -69,7 +69,7 @@ namespace RenameCompanionsInTowns
         private void SelectHeroToRename()
         {
 
-            List<Hero> list = new();
+            List<Hero> companions = new();
             foreach (Hero hero in Clan.PlayerClan.Heroes)
             {
                 if (hero == Hero.MainHero)
@@ -84,15 +84,15 @@ namespace RenameCompanionsInTowns
                 {
                     continue;
                 }
-                list.Add(hero);
+                companions.Add(hero);
             }
-            List<Hero> list2 = (from o in list orderby o.Name.ToString() select o).ToList<Hero>();
-            List<InquiryElement> list3 = new();
-            foreach (Hero hero2 in list2)
+            List<Hero> sortedCompanions = (from o in companions orderby o.Name.ToString() select o).ToList<Hero>();
+            List<InquiryElement> inquiryElements = new();
+            foreach (Hero companion in sortedCompanions)
             {
-                list3.Add(new InquiryElement(hero2.CharacterObject.HeroObject, hero2.Name.ToString(), new ImageIdentifier(CharacterCode.CreateFrom(hero2.CharacterObject))));
+                inquiryElements.Add(new InquiryElement(companion.CharacterObject.HeroObject, companion.Name.ToString(), new ImageIdentifier(CharacterCode.CreateFrom(companion.CharacterObject))));
             }
-            InformationManager.ShowMultiSelectionInquiry(new MultiSelectionInquiryData("Companions In Your Clan", "Select a companion to rename:", list3, true, 1, "Continue", null, delegate (List<InquiryElement> selectedHeroElements)
+            InformationManager.ShowMultiSelectionInquiry(new MultiSelectionInquiryData("Companions In Your Clan", "Select a companion to rename:", inquiryElements, true, 1, "Continue", null, delegate (List<InquiryElement> selectedHeroElements)
             {
                 if (selectedHeroElements != null && selectedHeroElements.Any<InquiryElement>())
                 {
