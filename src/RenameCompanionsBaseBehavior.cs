@@ -16,7 +16,7 @@ namespace RenameCompanionsInTowns
         Hero renameHero = null;
         public override void RegisterEvents()
         {
-            CampaignEvents.OnSessionLaunchedEvent.AddNonSerializedListener(this, new Action<CampaignGameStarter>(AddRenameCompanionsMenuItems));
+            CampaignEvents.OnSessionLaunchedEvent.AddNonSerializedListener(this, AddRenameCompanionsMenuItems);
         }
         private void AddRenameCompanionsMenuItems(CampaignGameStarter campaignGameStarter)
         {
@@ -86,7 +86,7 @@ namespace RenameCompanionsInTowns
                 }
                 companions.Add(hero);
             }
-            List<Hero> sortedCompanions = (from o in companions orderby o.Name.ToString() select o).ToList<Hero>();
+            List<Hero> sortedCompanions = (from o in companions orderby o.Name.ToString() select o).ToList();
             List<InquiryElement> inquiryElements = new();
             foreach (Hero companion in sortedCompanions)
             {
@@ -94,10 +94,10 @@ namespace RenameCompanionsInTowns
             }
             InformationManager.ShowMultiSelectionInquiry(new MultiSelectionInquiryData("Companions In Your Clan", "Select a companion to rename:", inquiryElements, true, 1, "Continue", null, delegate (List<InquiryElement> selectedHeroElements)
             {
-                if (selectedHeroElements != null && selectedHeroElements.Any<InquiryElement>())
+                if (selectedHeroElements != null && selectedHeroElements.Any())
                 {
                     InformationManager.HideInquiry();
-                    InquiryElement inquiryElement = selectedHeroElements.First<InquiryElement>();
+                    InquiryElement inquiryElement = selectedHeroElements.First();
                     Hero selhero = (Hero)inquiryElement.Identifier;
                     SubModule.ExecuteActionOnNextTick(delegate () {
                         PerformRenameCompanion(selhero);
@@ -118,7 +118,7 @@ namespace RenameCompanionsInTowns
                 true,
                 "Rename",
                 "Cancel",
-                new Action<string>(DoTheActualRenaming),
+                DoTheActualRenaming,
                 null,
                 false,
                 null,
