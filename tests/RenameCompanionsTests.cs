@@ -6,14 +6,14 @@ using Xunit;
 
 namespace RenameCompanionsInTowns.Tests
 {
-    public class JobTests
+    public class RenameCompanionsTests
     {
         private readonly SubModule _module = new();
         private readonly Campaign _campaign = new();
         private readonly CampaignGameStarter _starter = new();
         private readonly Hero _ulric = new("Ulric");
 
-        public JobTests()
+        public RenameCompanionsTests()
         {
             Hero.MainHero = new Hero("Aldric");
             Clan.PlayerClan = new Clan { Heroes = { Hero.MainHero, _ulric, new Hero("Bryn"), new Hero("Tam", isChild: true), new Hero("Osric", isDead: true) } };
